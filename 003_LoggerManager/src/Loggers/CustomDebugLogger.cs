@@ -1,0 +1,23 @@
+using Microsoft.Extensions.Logging;
+
+namespace LoggerManager.Loggers
+{
+    internal class CustomDebugLogger : CustomLoggerBase
+    {
+        private readonly string _categoryName;
+
+        public CustomDebugLogger(string categoryName)
+        {
+            _categoryName = categoryName;
+        }
+
+        /// <summary>
+        /// Receives the fully formatted line from CustomLoggerBase.Log; this override writes it
+        /// nowhere.
+        /// </summary>
+        protected override void DoLog(string log)
+        {
+            
+        }
+    }
+}
