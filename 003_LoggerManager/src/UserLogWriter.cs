@@ -32,7 +32,7 @@ namespace LoggerManager
                 return;
             }
 
-            Process.Start(logger.FilePath);
+            Process.Start(new ProcessStartInfo(logger.FilePath) { UseShellExecute = true });
         }
 
         public void Log(string strNamespace, LogEntry logEntry)
@@ -50,8 +50,8 @@ namespace LoggerManager
 
         public void Infomation(string strNamespace, LogEntry logEntry)
         {
-            // Title lines get no level prefix. A null message becomes just "[INFO] ".
-            if(logEntry.Format == Commons.LogFormat.Title)
+            // Title and NoHeader lines get no level prefix. A null message becomes just "[INFO] ".
+            if(logEntry.Format == Commons.LogFormat.Title || logEntry.Format == Commons.LogFormat.NoHeader)
             {
                 Log(strNamespace, logEntry);
                 return;

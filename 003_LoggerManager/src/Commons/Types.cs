@@ -20,13 +20,18 @@ namespace LoggerManager.Commons
     {
         Screen,
         UserLogFile,
-        DevLogFile
+        DevLogFile,
+        Console,
+        Debug,
+        None,
+        File = UserLogFile
     }
 
     [Flags]
     public enum LogFormat
     {
         Normal,
-        Title
+        Title,
+        NoHeader
     }
 }

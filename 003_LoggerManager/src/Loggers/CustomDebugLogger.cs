@@ -12,12 +12,12 @@ namespace LoggerManager.Loggers
         }
 
         /// <summary>
-        /// Receives the fully formatted line from CustomLoggerBase.Log; this override writes it
-        /// nowhere.
+        /// Receives the fully formatted line from CustomLoggerBase.Log and writes it to the debug
+        /// output.
         /// </summary>
         protected override void DoLog(string log)
         {
-            
+            System.Diagnostics.Debug.WriteLine(log, _categoryName);
         }
     }
 }
