@@ -2,7 +2,7 @@ using LoggerManager;
 using System;
 using System.Diagnostics;
 using System.Xml.Serialization;
-using static GALNERARemovalToolLib.Models.WindowManager;
+using static GALNERARemovalToolLib.WindowManager;
 
 namespace GALNERARemovalToolLib.Models
 {

@@ -1,0 +1,7 @@
+namespace GALNERARemovalToolLib.Views
+{
+    public interface IView
+    {
+        void Show();
+    }
+}
