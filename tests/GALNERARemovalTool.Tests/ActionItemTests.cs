@@ -48,18 +48,21 @@ namespace GALNERARemovalTool.Tests
             var left = box.File("data/left.txt");
             var gone = box.File("gone.txt");
             var controller = box.Controller($"<Folder action=\"Remove\">{box.PathOf("data")}</Folder><File action=\"Remove\">{gone}</File>");
-            // The folder's file is switched off, so the folder still holds it when its turn comes.
-            controller.ActionItemList[0].Parent = null;
-            controller.ActionItemList[0].IsEnabled = false;
             File.Delete(gone);
 
+            // The file comes back once removed, as if something still writes it, so the folder
+            // still holds it when its turn comes.
             var results = new List<bool>();
-            controller.RunActions((item, success) => results.Add(success));
+            controller.RunActions((item, success) =>
+            {
+                results.Add(success);
+                if (item.ToString == left)
+                    box.File("data/left.txt");
+            });
 
-            Assert.Equal(new[] { false, true }, results);
+            Assert.Equal(new[] { true, false, true }, results);
             Assert.Equal(new[] { left }, controller.UnremovableFiles);
-            controller.TakeUndoneActions();
-            Assert.IsType<FolderItem>(Assert.Single(controller.ActionItemList));
+            Assert.True(controller.HasPendingActions);
         }
 
         [Fact]

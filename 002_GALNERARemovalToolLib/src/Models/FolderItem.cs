@@ -41,7 +41,6 @@ namespace GALNERARemovalToolLib.Models
                     {
                         Path = file,
                         Action = ActionType.Remove,
-                        LogChannel = LogChannel,
                         Parent = this
                     })
                     .ToList()
