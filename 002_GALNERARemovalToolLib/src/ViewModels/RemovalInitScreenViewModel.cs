@@ -414,6 +414,7 @@ namespace GALNERARemovalToolLib.ViewModels
                     {
                         Path = folderPath,
                         Name = "installation directory",
+                        IsInstallFolder = true,
                         Action = ActionType.Remove,
                         LogChannel = LogChannels.None
                     };
