@@ -201,7 +201,8 @@ namespace GALNERARemovalTool.Tests
             using var box = new Sandbox();
             using var log = new LogCapture();
             var host = new TestHost();
-            var controller = box.Controller("");
+            var file = box.File("a.txt");
+            var controller = box.Controller(Group(file));
             controller.ActionItemList.Add(new ServiceItem { Name = "no-such-service", Action = ActionType.Remove });
             var screen = new RemovalProcessingScreenViewModel(controller, host);
 
@@ -209,10 +210,18 @@ namespace GALNERARemovalTool.Tests
 
             Assert.True(screen.HasError);
             var finished = Assert.IsType<FinishedControlButtonViewModel>(screen.CurrentControl);
-            Assert.Equal(new[] { "Cleanup Started", "[WARNING] Removing service no-such-service - Failed", "Cleanup completed" },
-                log.UserLog());
+            Assert.Equal(new[] { "Cleanup Started", $"[INFO] Removing file {file} - Success",
+                "[WARNING] Removing service no-such-service - Failed", "Cleanup completed" }, log.UserLog());
             finished.BackToStartCommand.Execute(null);
             Assert.Equal(1, host.NextScreenRequests);
+
+            // The fresh selection screen drops the service left pending, so the new run removes what it lists.
+            box.File("a.txt");
+            var selection = new RemovalInitScreenViewModel(controller, host);
+            selection.Update();
+            selection.ProcessCommand.Execute(null);
+            RunCurrentControl(new RemovalProcessingScreenViewModel(controller, host));
+            Assert.False(File.Exists(file));
         }
 
         [Fact]

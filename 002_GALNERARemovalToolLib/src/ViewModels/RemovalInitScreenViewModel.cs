@@ -124,6 +124,7 @@ namespace GALNERARemovalToolLib.ViewModels
             // An empty string is passed here; the actual list comes from whatever the controller
             // holds afterwards.
             _actionsExecutionController.LoadPredefinedActionsFromString("");
+            _actionsExecutionController.ClearPendingActions();
             ActionItemList = new ObservableCollection<object>(_actionsExecutionController.ActionList.ActionItems);
             InitTreeActionItems();
             // Must follow tree construction, since it inspects and rewrites the built nodes.
