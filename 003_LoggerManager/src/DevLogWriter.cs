@@ -49,19 +49,22 @@ namespace LoggerManager
 
         /// <summary>
         /// The first request for a name builds a whole logger factory, so console and file
-        /// providers are set up once per assembly name per process.
+        /// providers are set up once per assembly name per process, also when threads ask at once.
         /// </summary>
         private ILogger GetLoger(string assembleName)
         {
-            if(_loggers.ContainsKey(assembleName))
+            lock (_loggers)
             {
-                return _loggers[assembleName];
+                if(_loggers.ContainsKey(assembleName))
+                {
+                    return _loggers[assembleName];
+                }
+
+                var logger = LoggerHandler.RegistLogger(assembleName, LogLevel.Debug);
+                _loggers.Add(assembleName, logger);
+
+                return logger;
             }
-
-            var logger = LoggerHandler.RegistLogger(assembleName, LogLevel.Debug);
-            _loggers.Add(assembleName, logger);
-
-            return logger;
         }
 
         private string GetFormat(string className, string memberName, int line, string log) => $"[{className}] [{memberName}] [{line}] {log}";

@@ -2,8 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using LoggerManager;
 using LoggerManager.Commons;
+using LoggerManager.Models;
 using Xunit;
 
 namespace GALNERARemovalTool.Tests
@@ -44,6 +46,10 @@ namespace GALNERARemovalTool.Tests
             Assert.Equal(new[] { "[I]", "[I]", "[D]", "[E]", "[C]" }, devLog.Select(line => line.Split(' ')[2]));
             Assert.All(devLog, line => Assert.Contains($"[{nameof(LoggerTests)}] [{nameof(J12_ChannelsDecideWhereAnEntryGoesAndTheUserLogPrefixesItsLevel)}]", line));
             Assert.Contains("dev " + marker, debugOutput.ToString());
+
+            // Threads that log for the first time through one writer share the logger it builds.
+            var devLogWriter = new DevLogWriter();
+            Parallel.For(0, 8, i => devLogWriter.Information(new LogEntry { Message = "parallel" }, "GALNERARemovalTool.Tests", nameof(LoggerTests)));
         }
     }
 }
