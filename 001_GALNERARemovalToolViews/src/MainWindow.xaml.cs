@@ -44,12 +44,17 @@ namespace GALNERARemovalTool.Views
             // The popup instance is shared, so each caller's callback is detached once the popup
             // collapses; without that, earlier callbacks would fire again on later results.
             ProcessPopup.OnResult += action;
-            // This collapse handler is itself never removed, so one more accumulates on each call.
-            ProcessPopup.IsVisibleChanged += (s,e) =>
+            // This collapse handler detaches itself too, so none accumulate over calls.
+            DependencyPropertyChangedEventHandler onHidden = null;
+            onHidden = (s,e) =>
             {
                 if(ProcessPopup.Visibility == Visibility.Collapsed)
+                {
                     ProcessPopup.OnResult -= action;
+                    ProcessPopup.IsVisibleChanged -= onHidden;
+                }
             };
+            ProcessPopup.IsVisibleChanged += onHidden;
             ProcessPopup.DataContext = model;
             ProcessPopup.SetContent(popupContent);
             return ProcessPopup;
