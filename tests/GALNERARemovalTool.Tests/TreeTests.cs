@@ -61,5 +61,27 @@ namespace GALNERARemovalTool.Tests
             b.IsEnabled = false;
             Assert.False(group.IsEnabled);
         }
+
+        [Fact]
+        public void PartialChildrenMakeTheirParentPartialAlsoInATreeBuiltFromNodes()
+        {
+            var root = new TreeNode<string>("root");
+            foreach (var name in new[] { "a", "b" })
+            {
+                var child = root.AddChild(name);
+                child.AddChild(name + "1");
+                child.AddChild(name + "2");
+            }
+            var group = new TreeNodeViewModel<string>(root);
+            var a = group.Children[0];
+            var b = group.Children[1];
+            Assert.False(a.IsParent);
+
+            a.Children[0].IsChecked = true;
+            Assert.Null(a.IsChecked);
+            Assert.Null(group.IsChecked);
+            b.Children[0].IsChecked = true;
+            Assert.Null(group.IsChecked);
+        }
     }
 }

@@ -300,20 +300,20 @@ namespace GALNERARemovalToolLib.ViewModels
                 if (!child.IsEnabled)
                     continue;
 
-                // Disabled children are ignored; a partial child counts neither way, so all
-                // partial children still yields checked.
-                if(child.IsChecked != null && child.IsChecked.Value)
+                // Disabled children are ignored; a partial child counts as checked and as not
+                // checked.
+                if(child.IsChecked != false)
                 {
                     someAreChecked = true;
                 }
-                else if (child.IsChecked != null)
+                if (child.IsChecked != true)
                 {
                     allAreChecked = false;
                 }
             }
-            if(allAreChecked)
+            if(allAreChecked && someAreChecked)
             {
-                // Also taken when there are no enabled children, because allAreChecked stays true.
+                // Not taken when there are no enabled children, which leaves the node unchecked.
                 node.SingleCheck(true);
             }
             else if(someAreChecked)

@@ -26,8 +26,8 @@ namespace GALNERARemovalToolLib.ViewModels
         #region Constructors
 
         /// <summary>
-        /// Builds child view models recursively, but does not set their Parent, so upward
-        /// propagation only works for children attached via AddChild.
+        /// Builds child view models recursively, each linked to this parent so check changes
+        /// propagate upward.
         /// </summary>
         public TreeNodeViewModel(TreeNode<T> node)
         {
@@ -36,7 +36,7 @@ namespace GALNERARemovalToolLib.ViewModels
             _children = new ObservableCollection<TreeNodeViewModel<T>>();
             foreach (var child in _node.Children)
             {
-                _children.Add(new TreeNodeViewModel<T>(child));
+                _children.Add(new TreeNodeViewModel<T>(child) { Parent = this });
             }
         }
 
@@ -178,9 +178,14 @@ namespace GALNERARemovalToolLib.ViewModels
 
                 foreach (var child in parent.Children)
                 {
-                    // Indeterminate children affect neither flag, and unchecked children only
-                    // count when enabled.
-                    if (child.IsChecked != null)
+                    // An indeterminate child counts as both checked and unchecked, and unchecked
+                    // children only count when enabled.
+                    if (child.IsChecked == null)
+                    {
+                        cntChecked = true;
+                        cntUnChecked = false;
+                    }
+                    else
                     {
                         if (child.IsChecked == true)
                         {
@@ -197,8 +202,8 @@ namespace GALNERARemovalToolLib.ViewModels
                     }
                 }
 
-                // All enabled children checked (or none unchecked) gives checked; a mix gives
-                // null; otherwise unchecked.
+                // All enabled children checked (or none unchecked) gives checked; a mix or an
+                // indeterminate child gives null; otherwise unchecked.
                 if (cntUnChecked)
                 {
                     parent.SingleCheck(true);
@@ -303,6 +308,7 @@ namespace GALNERARemovalToolLib.ViewModels
             viewModel.Parent = this.Parent;
             viewModel.IsValueNode = true;
             OnPropertyChanged(nameof(Data));
+            OnPropertyChanged(nameof(DisplayName));
         }
 
         public TreeNodeViewModel<T> AddChild(TreeNodeViewModel<T> childNode)
