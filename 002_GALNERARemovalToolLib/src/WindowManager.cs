@@ -53,12 +53,18 @@ namespace GALNERARemovalToolLib
         /// <summary>
         ///  Finds the parent process of the specified window handle.
         /// </summary>
-        private Process GetProcessFromHWnd(nint hWnd)
+        private Process? GetProcessFromHWnd(nint hWnd)
         {
             Win32Api.GetWindowThreadProcessId(hWnd, out uint processId);
-            // GetProcessById throws if the process has already exited between enumeration and
-            // lookup, which aborts the callback.
-            return Process.GetProcessById((int)processId);
+            // A process that has already exited between enumeration and lookup gives null.
+            try
+            {
+                return Process.GetProcessById((int)processId);
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
         }
 
         /// <summary>
@@ -79,9 +85,11 @@ namespace GALNERARemovalToolLib
                     return true;
 
                 // Find the parent process of the window
-                Process process = GetProcessFromHWnd(hWnd);
+                Process? process = GetProcessFromHWnd(hWnd);
                     
-                _foundWindows.Add(new WindowInfo(hWnd, windowTitle, process));
+                // A window whose process is gone has nothing left to quit.
+                if (process != null)
+                    _foundWindows.Add(new WindowInfo(hWnd, windowTitle, process));
             }
             // Returning true for every window keeps EnumWindows running over all top-level
             // windows, so all matches are collected.

@@ -19,18 +19,18 @@ namespace GALNERARemovalTool.Tests
             using var box = new Sandbox();
             var file = box.File("f.txt");
             box.File("logs/a.log");
-            box.File("cache-1/x.bin");
-            box.File("cache-2/deep/y.bin");
-            var kept = box.File("keep/z.txt");
+            box.File("cache-all/cache-1/x.bin");
+            box.File("cache-all/cache-2/deep/y.bin");
+            var kept = box.File("cache-all/keep/z.txt");
             var controller = box.Controller($"<File action=\"Remove\">{file}</File>" +
                 $"<Folder action=\"Remove\">{box.PathOf("logs")}</Folder>" +
-                $"<FolderPattern action=\"Remove\" pattern=\"cache-\" matchType=\"Contains\">{box.Root}</FolderPattern>");
+                $"<FolderPattern action=\"Remove\" pattern=\"cache-\" matchType=\"Contains\">{box.PathOf("cache-all")}</FolderPattern>");
 
             var done = new List<string>();
             controller.RunActions((item, success) => { Assert.True(success); done.Add(item.ToString); });
 
             Assert.Equal(7, done.Count);
-            foreach (var folder in new[] { "logs", "cache-1", "cache-2" })
+            foreach (var folder in new[] { "logs", "cache-all/cache-1", "cache-all/cache-2" })
             {
                 Assert.False(Directory.Exists(box.PathOf(folder)));
                 var at = done.IndexOf(box.PathOf(folder));

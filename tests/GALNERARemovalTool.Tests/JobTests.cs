@@ -5,6 +5,7 @@ using GALNERARemovalToolLib.Models;
 using GALNERARemovalToolLib.Services;
 using GALNERARemovalToolLib.ViewModels;
 using GALNERARemovalToolLib.ViewModels.Controls;
+using LoggerManager;
 using Xunit;
 
 namespace GALNERARemovalTool.Tests
@@ -75,6 +76,13 @@ namespace GALNERARemovalTool.Tests
             var empty = new RemovalInitScreenViewModel(box.Controller("<Group name=\"Drivers\" />"), new TestHost());
             empty.Update();
             Assert.Equal("No components or data related to galneRa5 were found on your system", empty.Description);
+
+            // An unchecked nested group with a checked group inside is partial, and so is its top group.
+            var nested = new RemovalInitScreenViewModel(box.Controller("<Group name=\"Top\"><Group name=\"Off\" checked=\"false\">" +
+                Group(found) + $"<File action=\"Remove\">{found}</File></Group></Group>"), new TestHost());
+            nested.Update();
+            Assert.Null(nested.Items[0].Children[0].IsChecked);
+            Assert.Null(nested.Items[0].IsChecked);
         }
 
         [Fact]
@@ -193,6 +201,12 @@ namespace GALNERARemovalTool.Tests
             Assert.True(File.Exists(file));
             Assert.IsType<ApplicationItem>(Assert.Single(controller.ActionItemList));
             Assert.IsType<TaskActionButtonsViewModel>(screen.CurrentControl);
+
+            // Locked files are listed in the summary even when no program holding them is found.
+            screen.ContextModel.UnremovableFiles.Add(file);
+            new TaskActionButtonsViewModel(screen);
+            Assert.Contains(Directory.GetFiles(LoggerHandler.BuildLogDir(), "GALNERARemovalToolLib_*.log").SelectMany(File.ReadAllLines),
+                line => line.Contains("[W]") && line.EndsWith(file));
         }
 
         [Fact]

@@ -69,6 +69,7 @@ namespace GALNERARemovalToolLib.Models
                             proc.WaitForExit(15000);
                             _reportMessage = $"Terminating {Name} process";
                         }
+                        proc.Dispose();
                     }
                 }
             }

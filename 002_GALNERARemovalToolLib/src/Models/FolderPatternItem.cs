@@ -12,7 +12,7 @@ namespace GALNERARemovalToolLib.Models
 {
     /// <summary>
     /// If user specified "FolderPattern" in the profile XML node, the attribute w/ Pattern is applied.
-    /// The directory given by Path will be scanned for subdirectories whose path contains Pattern.
+    /// The directory given by Path will be scanned for subdirectories whose name contains Pattern.
     /// 
     /// This class is being deprecated.
     /// </summary>
@@ -45,9 +45,9 @@ namespace GALNERARemovalToolLib.Models
                         Children.Clear();
                         foreach (var subdir in subdirs)
                         {
-                            // Case sensitive match on the full subdirectory path, so the pattern
-                            // can also match within the parent path.
-                            if (subdir.Contains(Pattern))
+                            // Case sensitive match on the subdirectory's own name, so the parent
+                            // path never matches.
+                            if (System.IO.Path.GetFileName(subdir).Contains(Pattern))
                             {
                                 Children.Add(new FolderItem
                                 {

@@ -169,7 +169,7 @@ public class RemovalProcessingScreenViewModel : BaseViewModel
             LoggerManager.LogWriter.Instance.Information($"{type} {(result.Key.Item2 ? "removed" : "skipped")}: {result.Value}");
         }
 
-        if (ContextModel.UnremovableFiles != null && ContextModel.AffectedProgramList.Count > 0)
+        if (ContextModel.UnremovableFiles != null && ContextModel.UnremovableFiles.Count > 0)
         {
             LoggerManager.LogWriter.Instance.BreakLine();
             LoggerManager.LogWriter.Instance.Warning("The following files are locked and could not be removed:");
