@@ -27,7 +27,7 @@ namespace GALNERARemovalToolLib.Models
         /// <summary>
         /// ToString() is forced overriden for displaying in UI.
         /// </summary>
-        public abstract string ToString { get; }
+        public abstract override string ToString();
         /// <summary>
         /// Identifier is the props field to diplay against ToString in UI.
         /// </summary>

@@ -32,10 +32,10 @@ namespace GALNERARemovalToolLib.Models
             {
                 // The wrapped item's display text wins over the stored name.
                 if (_actionItem != null)
-                    return _actionItem.ToString;
+                    return _actionItem.ToString();
                 
                 return _name;
-;            }
+            }
             set
             {
                 _name = value;

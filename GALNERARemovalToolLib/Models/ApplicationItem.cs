@@ -24,7 +24,7 @@ namespace GALNERARemovalToolLib.Models
         [XmlText]
         public string Name { get => _name; set => _name = value; }
 
-        public override string ToString => Name ?? "";
+        public override string ToString() => Name ?? "";
 
         public override string Identifier => "ApplicationName";
 

@@ -18,7 +18,7 @@ namespace GALNERARemovalToolLib.Models
         [XmlText]
         public string Name { get; set; }
 
-        public override string ToString => Name ?? "";
+        public override string ToString() => Name ?? "";
 
         public override string Identifier => "DriverName";
 

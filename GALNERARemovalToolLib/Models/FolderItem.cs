@@ -25,7 +25,7 @@ namespace GALNERARemovalToolLib.Models
         [XmlAttribute("installFolder")]
         public bool IsInstallFolder { get; set; }
 
-        public override string ToString => string.IsNullOrEmpty(Name) ? Path ?? "" : Name;
+        public override string ToString() => string.IsNullOrEmpty(Name) ? Path ?? "" : Name;
 
         public override string Identifier => "FolderPath";
 

@@ -29,7 +29,7 @@ namespace GALNERARemovalToolLib.Models
         [XmlElement("FolderPattern", typeof(FolderPatternItem))]
         public List<ActionItem> Children { get; set; } = new List<ActionItem>();
 
-        public override string ToString => Name ?? "";
+        public override string ToString() => Name ?? "";
 
         public override string Identifier => "GroupName";
 

@@ -13,7 +13,7 @@ namespace GALNERARemovalToolLib.Models
         [XmlText]
         public string Path { get; set; }
 
-        public override string ToString => Path ?? "";
+        public override string ToString() => Path ?? "";
 
         public override string Identifier => "RegistryKey";
 

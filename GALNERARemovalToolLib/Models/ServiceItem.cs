@@ -14,7 +14,7 @@ namespace GALNERARemovalToolLib.Models
         [XmlText]
         public string Name { get; set; }
 
-        public override string ToString => Name ?? "";
+        public override string ToString() => Name ?? "";
 
         public override string Identifier => "ServiceName";
 

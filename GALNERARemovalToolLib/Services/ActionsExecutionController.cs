@@ -128,7 +128,7 @@ namespace GALNERARemovalToolLib.Services
                         continue;
 
                     actionItem.Execute();
-                    LogWriter.Instance.Information($"{actionItem.Action} {actionItem.ToString} successful");
+                    LogWriter.Instance.Information($"{actionItem.Action} {actionItem.ToString()} successful");
                     success = true;
                 }
                 catch (DirectoryNotFoundException)
@@ -136,12 +136,12 @@ namespace GALNERARemovalToolLib.Services
                     // A missing target counts as success, since there is nothing left to remove
                     // and a retry would only fail again.
                     success = true;
-                    LogWriter.Instance.Error($"{actionItem.Action} {actionItem.ToString} failed, {actionItem.Identifier} not found");
+                    LogWriter.Instance.Error($"{actionItem.Action} {actionItem.ToString()} failed, {actionItem.Identifier} not found");
                 }
                 catch (FileNotFoundException)
                 {
                     success = true;
-                    LogWriter.Instance.Error($"{actionItem.Action} {actionItem.ToString} failed, {actionItem.Identifier} not found");
+                    LogWriter.Instance.Error($"{actionItem.Action} {actionItem.ToString()} failed, {actionItem.Identifier} not found");
                 }
                 catch (PendingFilesException e)
                 {
@@ -167,7 +167,7 @@ namespace GALNERARemovalToolLib.Services
                     {
                         _unremovableFiles.Add(fileItem.Path);
                     }
-                    LogWriter.Instance.Error($"{actionItem.Action} {actionItem.ToString} failed, {e.Message}");
+                    LogWriter.Instance.Error($"{actionItem.Action} {actionItem.ToString()} failed, {e.Message}");
                 }
 
                 // The callback runs before the pending check, so it reports the same result that

@@ -217,8 +217,7 @@ namespace GALNERARemovalToolLib.ViewModels
         {
             foreach (var action in group.Children)
             {
-                // action.ToString is passed as a method group, not called.
-                TreeNodeViewModel<ActionItemModel> newItem = new TreeNodeViewModel<ActionItemModel>(new ActionItemModel(action.ToString, action))
+                TreeNodeViewModel<ActionItemModel> newItem = new TreeNodeViewModel<ActionItemModel>(new ActionItemModel(action.ToString(), action))
                 {
                     IsChecked = action.Checked,
                     IsVisibled = action.IsVisibled

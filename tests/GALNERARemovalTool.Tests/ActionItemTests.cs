@@ -27,7 +27,7 @@ namespace GALNERARemovalTool.Tests
                 $"<FolderPattern action=\"Remove\" pattern=\"cache-\" matchType=\"Contains\">{box.PathOf("cache-all")}</FolderPattern>");
 
             var done = new List<string>();
-            controller.RunActions((item, success) => { Assert.True(success); done.Add(item.ToString); });
+            controller.RunActions((item, success) => { Assert.True(success); done.Add(item.ToString()); });
 
             Assert.Equal(7, done.Count);
             foreach (var folder in new[] { "logs", "cache-all/cache-1", "cache-all/cache-2" })
@@ -56,7 +56,7 @@ namespace GALNERARemovalTool.Tests
             controller.RunActions((item, success) =>
             {
                 results.Add(success);
-                if (item.ToString == left)
+                if (item.ToString() == left)
                     box.File("data/left.txt");
             });
 
@@ -77,7 +77,7 @@ namespace GALNERARemovalTool.Tests
             Assert.True(controller.HasPendingActions);
             controller.TakeUndoneActions();
 
-            Assert.Equal("on", Assert.Single(controller.ActionItemList).ToString);
+            Assert.Equal("on", Assert.Single(controller.ActionItemList).ToString());
             Assert.False(controller.HasPendingActions);
         }
 
@@ -106,7 +106,7 @@ namespace GALNERARemovalTool.Tests
             var controller = box.Controller($"<File action=\"Remove\">{any}</File>" +
                 $"<File action=\"Remove\" target=\"x64\">{x64}</File><File action=\"Remove\" target=\"x86\">{x86}</File>");
 
-            Assert.Equal(new[] { any, Environment.Is64BitProcess ? x64 : x86 }, controller.ActionItemList.Select(item => item.ToString));
+            Assert.Equal(new[] { any, Environment.Is64BitProcess ? x64 : x86 }, controller.ActionItemList.Select(item => item.ToString()));
         }
 
         [Theory]
