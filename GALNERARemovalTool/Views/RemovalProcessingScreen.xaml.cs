@@ -43,11 +43,11 @@ namespace GALNERARemovalTool.Views
             }
             else
             {
-                var cada = new Run(entry.Message)
+                var run = new Run(entry.Message)
                 {
                     Foreground = GetLevelColor(entry),
                 };
-                _logParagraph.Inlines.Add(cada);
+                _logParagraph.Inlines.Add(run);
                 _logParagraph.Inlines.Add(lineBreak);
 
                 LogRichTextBox.ScrollToEnd();

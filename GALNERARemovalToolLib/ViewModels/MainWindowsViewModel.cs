@@ -62,7 +62,7 @@ namespace GALNERARemovalToolLib.ViewModels
             // re-centered on the same point afterwards.
             double centerX = topWin.Left + topWin.Width / 2;
             double centerY = topWin.Top + topWin.Height / 2;
-            if(viewModel is RemovalInitScreenViewModel initScreenViewModel)
+            if(viewModel is RemovalInitScreenViewModel)
             {
                 topWin.ResizeMode = ResizeMode.CanResize;
                 topWin.MinHeight = 600;

@@ -173,8 +173,8 @@ namespace GALNERARemovalToolLib.ViewModels
         {
             if (parent != null)
             {
-                var cntChecked = false;
-                var cntUnChecked = true;
+                var someAreChecked = false;
+                var allAreChecked = true;
 
                 foreach (var child in parent.Children)
                 {
@@ -182,21 +182,21 @@ namespace GALNERARemovalToolLib.ViewModels
                     // children only count when enabled.
                     if (child.IsChecked == null)
                     {
-                        cntChecked = true;
-                        cntUnChecked = false;
+                        someAreChecked = true;
+                        allAreChecked = false;
                     }
                     else
                     {
                         if (child.IsChecked == true)
                         {
-                            cntChecked = true;
+                            someAreChecked = true;
                         }
                         else
                         {
                             // 비활성화된 CheckBox 의 Checked 유무는 반영하지 않음..
                             if (child.IsEnabled)
                             {
-                                cntUnChecked = false;
+                                allAreChecked = false;
                             }
                         }
                     }
@@ -204,11 +204,11 @@ namespace GALNERARemovalToolLib.ViewModels
 
                 // All enabled children checked (or none unchecked) gives checked; a mix or an
                 // indeterminate child gives null; otherwise unchecked.
-                if (cntUnChecked)
+                if (allAreChecked)
                 {
                     parent.SingleCheck(true);
                 }
-                else if (cntChecked)
+                else if (someAreChecked)
                 {
                     parent.SingleCheck(null);
                 }
@@ -298,15 +298,11 @@ namespace GALNERARemovalToolLib.ViewModels
         }
 
         /// <summary>
-        /// Only the underlying data changes; the new view model built here is not attached
-        /// anywhere.
+        /// Only the underlying data changes; this node and its links stay as they are.
         /// </summary>
         public void ReplaceData(T data)
         {
             _node.Data = data;
-            var viewModel = new TreeNodeViewModel<T>(data);
-            viewModel.Parent = this.Parent;
-            viewModel.IsValueNode = true;
             OnPropertyChanged(nameof(Data));
             OnPropertyChanged(nameof(DisplayName));
         }

@@ -8,12 +8,12 @@ namespace LoggerManager.Providers
     internal class FileLoggerProvider : ILoggerProvider
     {
         private readonly string _filePath;
-        private readonly CustomFileLogger _loggers;
+        private readonly CustomFileLogger _logger;
 
         public FileLoggerProvider(string filePath)
         {
             _filePath = filePath;
-            _loggers = new CustomFileLogger(filePath);
+            _logger = new CustomFileLogger(filePath);
         }
 
         /// <summary>
@@ -22,12 +22,12 @@ namespace LoggerManager.Providers
         /// </summary>
         public ILogger CreateLogger(string categoryName)
         {
-            return _loggers;
+            return _logger;
         }
 
         public void Dispose()
         {
-            (_loggers as IDisposable)?.Dispose();
+            (_logger as IDisposable)?.Dispose();
         }
     }
 }
